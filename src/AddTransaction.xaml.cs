@@ -1,6 +1,7 @@
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -29,6 +30,20 @@ namespace LoanManager
         {
             base.OnNavigatedTo(e);
             RefreshTransaction();
+        }
+
+        /// <summary>
+        /// Loads the loan of the ?id= query and keeps its date, so that earlier entries are refused.
+        /// </summary>
+        private void RefreshTransaction()
+        {
+            long id = Convert.ToInt32(NavigationContext.QueryString["id"].ToString());
+            using (LoanManager loanDataContext = new LoanManager(App.ConnectionString))
+            {
+                LoanDetails loan = (from x in loanDataContext.LoanDetails where x.LoanID == id select x).FirstOrDefault();
+                if (loan != null)
+                    ld = loan.LoanDate.Value;
+            }
         }
 
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)

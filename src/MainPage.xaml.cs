@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
@@ -18,6 +20,31 @@ namespace LoanManager
 		// Constructor
 		public MainPage() {
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// On every visit, lists the loans past their period that still have a balance.
+		/// </summary>
+		protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e) {
+			base.OnNavigatedTo(e);
+			using (LoanManager lmDB = new LoanManager(App.ConnectionString)) {
+				List<LoanDetails> loans = lmDB.LoanDetails.ToList();
+				List<DueList> due = new List<DueList>();
+				foreach (LoanDetails l in loans) {
+					double balance = (double)(l.LoanAmount + l.Transactions.Sum(t => t.TransAmount ?? 0));
+					if (l.LoanDate.Value.AddDays((double)l.LoanPeriod) <= DateTime.Now.Date && balance > 0) {
+						due.Add(new DueList {
+							LoanID = l.LoanID, LoanName = l.LoanName, LoanAddress = l.LoanAddress, LoanPhone = l.LoanPhone,
+							LoanProfession = l.LoanProfession, LoanDate = l.LoanDate, LoanAmount = l.LoanAmount,
+							LoanInterest = l.LoanInterest, LoanPeriod = l.LoanPeriod, LoanPhoto = l.LoanPhoto, Details = l.Details,
+							Balance = balance, lastTrans = l.Transactions.Max(t => t.TransDate) ?? l.LoanDate.Value
+						});
+					}
+				}
+				this.lstDue.ItemsSource = due;
+				this.tbNoAccount.Visibility = loans.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+				this.tbNoDue.Visibility = loans.Count > 0 && due.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+			}
 		}
 
 		/// <summary>

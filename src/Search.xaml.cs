@@ -30,6 +30,17 @@ namespace LoanManager
             getResult("");
         }
 
+        /// <summary>
+        /// Lists the accounts whose name contains text; an empty text lists them all.
+        /// </summary>
+        private void getResult(string text)
+        {
+            using (LoanManager lmWorker = new LoanManager(App.ConnectionString))
+            {
+                lstDue.ItemsSource = from z in lmWorker.LoanDetails where z.LoanName.Contains(text) select z;
+            }
+        }
+
         private void searchTextBox_KeyUp(object sender, KeyEventArgs e)
         {
             // Re-runs the search on every key release, so the list follows each character typed.
