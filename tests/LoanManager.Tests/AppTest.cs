@@ -52,7 +52,7 @@ namespace LoanManager.Tests
         {
             if (!File.Exists(App.ConnectionString))
                 Run();
-            var loan = new LoanDetails { LoanName = name, LoanAddress = name + " Street", LoanPhone = "555-" + name,
+            var loan = new LoanDetails { LoanName = name, LoanAddress = name + " Street", LoanPhone = "555-0100",
                 LoanDate = DateTime.Now.Date.AddDays(-daysAgo), LoanAmount = amount, LoanInterest = 12, LoanPeriod = period };
             Database.SaveLoan(loan);
             return loan.LoanID;

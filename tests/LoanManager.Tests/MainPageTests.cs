@@ -41,8 +41,8 @@ namespace LoanManager.Tests
         {
             Loan("Ann", 31, 1000);
             string output = Run("tap lstDue 1 call", "tap search", "tap lstDue 1 call");
-            Assert.Contains("> tap lstDue 1 call\ndialer: call Ann at 555-Ann?\nloans due", output);
-            Assert.Contains("dialer: call Ann at 555-Ann?\nsearch", output);
+            Assert.Contains("> tap lstDue 1 call\ndialer: call Ann at 555-0100?\nloans due", output);
+            Assert.Contains("dialer: call Ann at 555-0100?\nsearch", output);
         }
 
         [Fact]
