@@ -92,11 +92,12 @@ namespace WindowsPhone
                 ? new[] { row }.Concat(row.Descendants()).FirstOrDefault(e => e.HasTap)
                 : row.Descendants().FirstOrDefault(e => Text(e) == text || e.Name == text || e.GetType().Name == text);
             var menuItem = row?.Descendants().OfType<MenuItem>().FirstOrDefault(m => (string)m.Header == text);
+            var picker = named as DatePicker;
+            DateTime date;
             switch (words[0])
             {
-                case "type" when named is DatePicker:
-                    var picker = (DatePicker)named;
-                    picker.Value = DateTime.ParseExact(text, picker.ValueStringFormat.Substring(3).TrimEnd('}'), CultureInfo.CurrentCulture);
+                case "type" when picker != null && DateTime.TryParseExact(text, picker.ValueStringFormat.Substring(3).TrimEnd('}'), CultureInfo.CurrentCulture, DateTimeStyles.None, out date):
+                    picker.Value = date;
                     break;
                 case "type" when named is AutoCompleteBox:
                     ((AutoCompleteBox)named).Text = text;

@@ -1,10 +1,8 @@
 // Stand-in for the phone's Silverlight runtime (System.Windows and its namespaces): the types and
 // members that the app uses, doing what the phone does with them. Not the real runtime.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using WindowsPhone;
 

@@ -21,7 +21,7 @@ namespace LoanManager.Tests
         [Fact]
         public void ListsTheLoansPastTheirPeriodThatStillHaveABalance()
         {
-            Loan("Due", 31, 1000);
+            Loan("Due", 30, 1000);
             Loan("Early", 29, 1000);
             Entry(Loan("Repaid", 31, 1000), -1000, "repaid");
             string output = Run();
@@ -48,7 +48,7 @@ namespace LoanManager.Tests
         [Fact]
         public void BackReturnsToThePageBeforeAndClosesTheAppOnTheStartPage()
         {
-            long id = Loan("Ann", 0, 1000);
+            Loan("Ann", 0, 1000);
             string output = Run("tap summary", "tap back", "tap search", "tap lstDue 1", "tap back", "back", "back");
             Assert.Contains("> tap back\nloans due", output);
             Assert.Contains("> tap back\nsearch", output);
