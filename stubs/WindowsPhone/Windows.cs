@@ -361,8 +361,6 @@ namespace System.Windows.Navigation
         {
             Navigations++;
             PhoneApplicationPage page = Pages.Last();
-            frame.Children.Clear();
-            frame.Add(page);
             var e = new NavigationEventArgs(page, source);
             page.OnNavigatedTo(e);
             frame.RaiseNavigated(e);

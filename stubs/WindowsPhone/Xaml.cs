@@ -85,8 +85,8 @@ namespace WindowsPhone
                         attach.Invoke(null, new[] { o, value });
                     else if (p != null && p.CanWrite)
                         p.SetValue(o, value);
-                    else if (p?.GetValue(o) is IList)
-                        ((IList)p.GetValue(o)).Add(value);
+                    else if (p?.GetValue(o) is IList list)
+                        list.Add(value);
                 }
             }
         }
