@@ -49,6 +49,7 @@ namespace LoanManager
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             base.OnBackKeyPress(e);
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 

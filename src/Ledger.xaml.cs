@@ -58,7 +58,7 @@ namespace LoanManager
                     break;
 
                 case "apply int":                    
-                    double total = double.Parse(tbTotal.Text.ToString());
+                    double total = double.Parse(tbTotal.Text.ToString(), CultureInfo.InvariantCulture);
                     // Whole days only, because both dates are at midnight. An entry dated in the
                     // future makes d negative, and the interest check below then rejects it.
                     TimeSpan t = DateTime.Now.Date - ltd;
@@ -98,6 +98,7 @@ namespace LoanManager
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             base.OnBackKeyPress(e);
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 
@@ -152,7 +153,7 @@ namespace LoanManager
                 Transactions lt = (from r in loanDataContext.Transactions where r.LoanID == id orderby r.TransDate descending select r).FirstOrDefault();
                 if (lt != null)
                     ltd = lt.TransDate.Value;
-                lstTrans.ItemsSource = lTrans;
+                lstTrans.ItemsSource = lTrans.ToList();
                 double total = 0;
                 try
                 {

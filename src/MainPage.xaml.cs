@@ -75,6 +75,7 @@ namespace LoanManager
 		protected override void OnBackKeyPress(CancelEventArgs e) {
 			base.OnBackKeyPress(e);
 			if (this.NavigationService.CanGoBack) {
+				e.Cancel = true;
 				this.NavigationService.GoBack();
 			}
 		}
@@ -88,8 +89,9 @@ namespace LoanManager
 		}
 
 		private void CallNow(object sender, System.Windows.Input.GestureEventArgs e) {
-			// The item is not checked for null before use.
 			LoanDetails objLoanDetails = this.lstDue.SelectedItem as LoanDetails;
+			if (objLoanDetails == null)
+				return;
 			PhoneCallTask phoneCallTask = new PhoneCallTask();
 			phoneCallTask.DisplayName = objLoanDetails.LoanName;
 			phoneCallTask.PhoneNumber = objLoanDetails.LoanPhone;

@@ -177,6 +177,7 @@ namespace LoanManager
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             base.OnBackKeyPress(e);
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 

@@ -37,7 +37,7 @@ namespace LoanManager
         {
             using (LoanManager lmWorker = new LoanManager(App.ConnectionString))
             {
-                lstDue.ItemsSource = from z in lmWorker.LoanDetails where z.LoanName.Contains(text) select z;
+                lstDue.ItemsSource = (from z in lmWorker.LoanDetails where z.LoanName.Contains(text) select z).ToList();
             }
         }
 

@@ -51,10 +51,11 @@ namespace LoanManager {
 		}
 
 		/// <summary>
-		/// GoBack is called here on top of the default back handling.
+		/// GoBack is called here in place of the default back handling.
 		/// </summary>
 		protected override void OnBackKeyPress(CancelEventArgs e) {
 			base.OnBackKeyPress(e);
+			e.Cancel = true;
 			this.NavigationService.GoBack();
 		}
 	}

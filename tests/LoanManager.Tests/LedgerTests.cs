@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 namespace LoanManager.Tests
@@ -28,6 +29,13 @@ namespace LoanManager.Tests
             Assert.Contains("[Apply Interest] Interest till date will be 120.00. Do you want to apply it?", output);
             Assert.Contains("lstTrans:\n  1. " + Today + " | Interest Applied | remarks | 120.00\nbalance\n12,120.00\n", output);
             Assert.StartsWith("> tap apply int\n[Apply Interest] No interest available to apply.\n", Last(output));
+            // The balance is shown in the invariant culture and read back so on a phone with a decimal comma.
+            Loan("Bea", 30, 12000);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { output = Run("tap search", "tap lstDue 2", "tap apply int", "ok"); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Contains("balance\n12,120.00\n", Last(output));
         }
 
         [Fact]
