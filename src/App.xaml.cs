@@ -38,13 +38,13 @@ namespace LoanManager
 
             // The schema is created once at startup, before any page opens a context. Pages and
             // Database helpers can then assume the tables exist.
-            using (LoanManager tasks = new LoanManager(ConnectionString))
+            using (LoanManager lmDB = new LoanManager(ConnectionString))
             {
                 // Creating only when absent keeps existing loans and ledger entries on every later
                 // launch.
-                if (!tasks.DatabaseExists())
+                if (!lmDB.DatabaseExists())
                 {
-                    tasks.CreateDatabase();
+                    lmDB.CreateDatabase();
                 }
             }
 

@@ -25,13 +25,13 @@ namespace LoanManager
         //For Loans
         internal static void SaveLoan(LoanDetails l)
         {
-            using (LoanManager td = new LoanManager(App.ConnectionString))
+            using (LoanManager lmDB = new LoanManager(App.ConnectionString))
             {
                 // A missing database makes the save a silent no-op.
-                if (td.DatabaseExists())
+                if (lmDB.DatabaseExists())
                 {
-                    td.LoanDetails.InsertOnSubmit(l);
-                    td.SubmitChanges();
+                    lmDB.LoanDetails.InsertOnSubmit(l);
+                    lmDB.SubmitChanges();
                 }
             }
         }
@@ -42,17 +42,17 @@ namespace LoanManager
         /// </summary>
         internal static void DoTransactions(Transactions t)
         {
-            using (LoanManager td = new LoanManager(App.ConnectionString))
+            using (LoanManager lmDB = new LoanManager(App.ConnectionString))
             {
-                if (td.DatabaseExists())
+                if (lmDB.DatabaseExists())
                 {
-                    td.Transactions.InsertOnSubmit(t);
-                    td.SubmitChanges();
+                    lmDB.Transactions.InsertOnSubmit(t);
+                    lmDB.SubmitChanges();
                 }
             }
         }
 
-        internal static void DeleteTripExpense(Transactions t)
+        internal static void DeleteTransaction(Transactions t)
         {
             using (LoanManager lmDB = new LoanManager(App.ConnectionString))
             {

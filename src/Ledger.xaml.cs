@@ -111,7 +111,7 @@ namespace LoanManager
                 // undone.
                 if (MessageBox.Show("Do you want to delete '" + s.TransType + "' for an amount of '" + string.Format("{0:N}", s.TransAmount) + "'?", "Delete Transaction", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    Database.DeleteTripExpense(s);
+                    Database.DeleteTransaction(s);
                     RefreshTransaction();
                 }
             }

@@ -90,12 +90,12 @@ namespace LoanManager
                 {
                     // Only the account row is deleted. Ledger entries with this LoanID are not
                     // touched here.
-                    IQueryable<LoanDetails> tripItemQuery = from z in lmWorker.LoanDetails where z.LoanID == currentEntity.LoanID select z;
-                    foreach (LoanDetails trip in tripItemQuery)
+                    IQueryable<LoanDetails> loanQuery = from z in lmWorker.LoanDetails where z.LoanID == currentEntity.LoanID select z;
+                    foreach (LoanDetails loan in loanQuery)
                     {
-                        if (trip.LoanID == currentEntity.LoanID)
+                        if (loan.LoanID == currentEntity.LoanID)
                         {
-                            lmWorker.LoanDetails.DeleteOnSubmit(trip);
+                            lmWorker.LoanDetails.DeleteOnSubmit(loan);
                         }
                     }
                     lmWorker.SubmitChanges();

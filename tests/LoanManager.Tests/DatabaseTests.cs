@@ -25,7 +25,7 @@ namespace LoanManager.Tests
             Database.DoTransactions(entry);
             Entry(id, 10, "fee");
             Database.UpdateLoan(new LoanDetails { LoanID = id, LoanName = "Anna", LoanAmount = 2000, LoanPeriod = 60 });
-            Database.DeleteTripExpense(entry);
+            Database.DeleteTransaction(entry);
             using (var db = new LoanManager(App.ConnectionString))
             {
                 LoanDetails loan = db.LoanDetails.Single();
