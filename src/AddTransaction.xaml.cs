@@ -65,7 +65,7 @@ namespace LoanManager
                     catch (FormatException fe) { fe.Data.Clear(); }
                     // When Deduct is checked, the entry lowers the balance and is stored as a
                     // negative amount.
-                    if (cbDeduct.IsChecked == true && true)
+                    if (cbDeduct.IsChecked == true)
                         amount = -amount;
                     // Keeps ledger dates on or after the loan date, which the interest day count
                     // relies on.
@@ -97,7 +97,7 @@ namespace LoanManager
                     // The amount is parsed again as decimal for storage. The double value above is
                     // only used for validation.
                     t.TransAmount = decimal.Parse(tbAmount.Text.ToString());
-                    if (cbDeduct.IsChecked == true && true)
+                    if (cbDeduct.IsChecked == true)
                         t.TransAmount = -decimal.Parse(tbAmount.Text.ToString());
                     t.TransRemarks = tbRemarks.Text;
                     t.LoanID = id;

@@ -18,7 +18,7 @@ namespace LoanManager
             {
                 TimeSpan tsDays = DateTime.Now.Date - this.lastTrans;
                 int i_days = tsDays.Days;
-                return (double)(Balance + Balance * ((double)LoanInterest / 100) * i_days / 12 / 30);
+                return Balance + Balance * ((double)LoanInterest / 100) * i_days / 12 / 30;
                 
             }
         }

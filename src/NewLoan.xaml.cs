@@ -73,8 +73,7 @@ namespace LoanManager
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
         {
             ApplicationBarIconButton btn = sender as ApplicationBarIconButton;
-            string str = btn.Text.ToString();
-            switch (str)
+            switch (btn.Text.ToString())
             {
                 case "accept":
 
@@ -149,9 +148,9 @@ namespace LoanManager
                     loan.LoanPhone = tbPhone.Text;
                     loan.LoanProfession = tbProfession.Text;
                     loan.LoanDate = tbLoanDate.Value;
-                    loan.LoanAmount =(decimal) decimal.Parse(tbAmount.Text.ToString());
-                    loan.LoanInterest = (double)double.Parse(tbInterest.Text.ToString());
-                    loan.LoanPeriod = (decimal) decimal.Parse (tbPeriod.Text.ToString());
+                    loan.LoanAmount = decimal.Parse(tbAmount.Text.ToString());
+                    loan.LoanInterest = double.Parse(tbInterest.Text.ToString());
+                    loan.LoanPeriod = decimal.Parse(tbPeriod.Text.ToString());
                     loan.Details = tbDetails.Text;
                     // The id set in OnNavigatedTo decides between inserting a new row and updating
                     // the existing one, which keeps its LoanID.
